@@ -17,6 +17,11 @@ namespace CustomControls
 		private bool allSelected;
 		private EventHandler buttonClickedHandler;
 
+		public TextBoxPlus() {
+			this.InitializeComponent();
+			this.textBox.GotFocus += new System.EventHandler(this.textBox_GotFocus);
+		}
+
 		protected override void Dispose(bool disposing) {
             if (disposing)
             {
