@@ -238,9 +238,8 @@ namespace CustomControls
 		}
 
 		/// <summary>
-		/// Programmatic edits set the flag so their one TextChanged does not recompute the word.
-		/// Set it only right before an edit that really changes the text, or it swallows the next
-		/// user edit.
+		/// Programmatic edits set the flag so their one TextChanged does not recompute the word,
+		/// and clear it after the edit, as an edit that changes nothing raises no TextChanged.
 		/// </summary>
 		private void textBox_TextChanged(object sender, System.EventArgs e) {
 			if (this.suppressTextChanged){
@@ -267,6 +266,7 @@ namespace CustomControls
 				string remainder = suggestion.Substring(this.currentWord.Length);
 				this.suppressTextChanged = true;
 				this.textBox.Text = text.Insert(this.wordStart + this.currentWord.Length, remainder);
+				this.suppressTextChanged = false;
 				this.textBox.SelectionStart = this.wordStart + this.currentWord.Length;
 				this.textBox.SelectionLength = remainder.Length;
 				return;
@@ -274,6 +274,7 @@ namespace CustomControls
 			if (clearIfNone){
 				this.suppressTextChanged = true;
 				this.textBox.SelectedText = string.Empty;
+				this.suppressTextChanged = false;
 			}
 		}
 
@@ -462,6 +463,7 @@ namespace CustomControls
 				if (this.ReplaceWord){
 					this.suppressTextChanged = true;
 					this.textBox.Text = text.Insert(insertAt, insertText);
+					this.suppressTextChanged = false;
 				}
 				this.textBox.SelectionStart = this.wordStart + suggestion.Length;
 				this.textBox.SelectionLength = 0;
@@ -481,6 +483,7 @@ namespace CustomControls
 				if (this.IsAppendMode() && this.selectedIndex != -1){
 					this.suppressTextChanged = true;
 					this.textBox.SelectedText = string.Empty;
+					this.suppressTextChanged = false;
 				}
 				this.textBox.SelectionStart = Math.Max(this.textBox.SelectionStart - 1, 0);
 				this.textBox.SelectionLength = 0;
@@ -496,6 +499,7 @@ namespace CustomControls
 					if (this.IsAppendMode() && this.selectedIndex != -1){
 						this.suppressTextChanged = true;
 						this.textBox.SelectedText = string.Empty;
+						this.suppressTextChanged = false;
 					}
 					this.textBox.SelectionStart = Math.Min(this.textBox.SelectionStart + 1, this.textBox.Text.Length);
 					this.textBox.SelectionLength = 0;
@@ -518,7 +522,7 @@ namespace CustomControls
 				if (this.selectedIndex < this.suggestions.Count - 1){
 					this.selectedIndex++;
 				} else {
-					this.selectedIndex = 0;
+					this.selectedIndex = this.suggestions.Count > 0 ? 0 : -1;
 				}
 				if (this.IsAppendMode()){
 					this.AppendSuggestion(false);
@@ -551,10 +555,12 @@ namespace CustomControls
 				if (this.IsAppendMode()){
 					this.suppressTextChanged = true;
 					this.textBox.SelectedText = string.Empty;
+					this.suppressTextChanged = false;
 				}
 			} else if (e.KeyCode == Keys.Delete && this.IsAppendMode()){
 				this.suppressTextChanged = true;
 				this.textBox.SelectedText = string.Empty;
+				this.suppressTextChanged = false;
 			}
 		}
 

@@ -88,6 +88,12 @@ namespace CustomControls.Tests
 			this.Press(Keys.Up);
 			this.AssertText("carbon", 2, 4);
 			Assert.Equal("Carbon", this.list.SelectedItem);
+			// With one suggestion, Down puts back the same tail and the next edit still counts.
+			this.Type("rb");
+			this.Press(Keys.Down);
+			this.AssertText("carbon", 4, 2);
+			this.Type(" d");
+			this.AssertText("carb dog", 6, 2);
 		}
 
 		[Theory]
