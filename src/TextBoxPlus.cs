@@ -100,7 +100,6 @@ namespace CustomControls
 			}
 			set {
 				this.textBox.Text = value;
-				return;
 			}
 		}
 
