@@ -121,22 +121,22 @@ namespace CustomControls
 		/// </summary>
 		public event EventHandler ButtonClicked {
 			add{
-				EventHandler eventHandler = this.buttonClickedHandler;
-				EventHandler eventHandler2;
+				EventHandler current = this.buttonClickedHandler;
+				EventHandler expected;
 				do{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.buttonClickedHandler, value2, eventHandler2);
-				} while(eventHandler != eventHandler2);
+					expected = current;
+					EventHandler combined = (EventHandler)Delegate.Combine(expected, value);
+					current = Interlocked.CompareExchange<EventHandler>(ref this.buttonClickedHandler, combined, expected);
+				} while(current != expected);
 			}
 			remove{
-				EventHandler eventHandler = this.buttonClickedHandler;
-				EventHandler eventHandler2;
+				EventHandler current = this.buttonClickedHandler;
+				EventHandler expected;
 				do{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.buttonClickedHandler, value2, eventHandler2);
-				}while(eventHandler != eventHandler2);
+					expected = current;
+					EventHandler remaining = (EventHandler)Delegate.Remove(expected, value);
+					current = Interlocked.CompareExchange<EventHandler>(ref this.buttonClickedHandler, remaining, expected);
+				}while(current != expected);
 			}
 		}
 
